@@ -1,0 +1,48 @@
+using System.Configuration;
+using System.IO;
+using System.Web;
+using System.Web.Configuration;
+using System.Xml.XPath;
+
+namespace LiteBlog.XmlLayer
+{
+    public class DataContext
+    {
+        /// <summary>
+        /// Round-trip format for LastUpdated; Load parses and Save writes with it under the
+        /// invariant culture, so both must keep the same pattern.
+        /// </summary>
+        internal static string DateTimeFormat = "dd-MMM-yyyy hh:mm tt";
+
+        private static string dataPath = string.Empty;
+
+        public static string DataPath
+        {
+            get
+            {
+                // Cached after the first non-empty result, so a later setter call changes the
+                // config file but not this process's value.
+                if (!string.IsNullOrEmpty(dataPath))
+                    return dataPath;
+
+                dataPath = ConfigurationManager.AppSettings["DataPath"];
+                // A configured folder that does not exist falls back to App_Data; outside a
+                // request it stays as configured.
+                if (string.IsNullOrEmpty(dataPath) || (!Directory.Exists(dataPath)) )
+                {
+                    if (HttpContext.Current != null)
+                        dataPath = HttpContext.Current.Server.MapPath("~/App_Data/");
+                }
+
+                return dataPath;
+            }
+            set
+            {
+                // Fails if the DataPath key is absent from the root web.config.
+                System.Configuration.Configuration rootWebConfig1 = WebConfigurationManager.OpenWebConfiguration("~");
+                rootWebConfig1.AppSettings.Settings["DataPath"].Value = value.ToString();
+                rootWebConfig1.Save();
+            }
+        }
+    }
+}
