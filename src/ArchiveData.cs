@@ -14,7 +14,7 @@ namespace LiteBlog.XmlLayer
         public ArchiveData(IDataContext context, IXmlHelper xmlHelper)
             : base(context, xmlHelper)
         {
-            _path = context.GetPath(DataStoreType.ArchiveMonth, null);
+            _path = context.GetPath(DataStoreType.Archive, null);
             _elementName = "ArchiveMonth";
         }
 

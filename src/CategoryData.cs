@@ -19,7 +19,7 @@ namespace LiteBlog.XmlLayer
         private ICrudComp<Category> _dataComp = null;
         public CategoryData(IDataContext context, IXmlHelper xmlHelper) : base(context, xmlHelper)
         {
-            _filePath = context.GetPath(DataStoreType.Category, null);
+            _path = context.GetPath(DataStoreType.Category, null);
             _dataComp = new CrudComp<Category>(this, context, xmlHelper);
             _countComp = new CountComp(this);
             _elementName = "Category";

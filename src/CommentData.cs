@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using LiteBlog.Common.Contracts;
 using LiteBlog.XmlLayer.Common;
 using LiteBlog.XmlLayer.Framework;
 using System.Xml.Linq;
@@ -26,13 +25,13 @@ namespace LiteBlog.XmlLayer
         private static string _dataPath;
 
         public CommentData(IDataContext context, IXmlHelper xmlHelper) : base(context, xmlHelper) {
-            _filePath = context.GetPath(DataStoreType.Comment, null);
+            _path = context.GetPath(DataStoreType.Comment, null);
             _dataPath = context.DataPath;
         }
 
         public Comment Get(string id)
         {
-            XElement root = XElement.Load(_filePath);
+            XElement root = XElement.Load(_path);
             XElement commentElem = root.Elements("Comment").Single(elem => (string)elem.Attribute("ID") == id);
             Comment item = GetFromElement(commentElem);
             return item;
@@ -41,7 +40,7 @@ namespace LiteBlog.XmlLayer
         public List<Comment> Get()
         {
             List<Comment> posts = new List<Comment>();
-            XElement root = XElement.Load(_filePath);
+            XElement root = XElement.Load(_path);
 
             foreach (XElement commentElem in root.Elements("Comment"))
             {
@@ -114,12 +113,12 @@ namespace LiteBlog.XmlLayer
         /// </summary>
         public void Approve(string id)
         {
-            XElement root = XElement.Load(_filePath);
+            XElement root = XElement.Load(_path);
             XElement commentElem = root.Elements("Comment").Single(elem => (string)elem.Attribute("ID") == id);
             if (!(bool)commentElem.Attribute("Approved"))
             {
                 commentElem.SetAttributeValue("Approved", true);
-                _xmlHelper.Save(root, _filePath);
+                _xmlHelper.Save(root, _path);
                 Comment comment = GetFromElement(commentElem);
 
                 PostCommentData pcd = new PostCommentData(_context, _xmlHelper);
@@ -142,7 +141,7 @@ namespace LiteBlog.XmlLayer
         /// </summary>
         internal string CreateInternal(Comment comment)
         {
-            XElement root = _xmlHelper.Load(_filePath);
+            XElement root = _xmlHelper.Load(_path);
 
             int commentId = int.Parse(root.Attribute("TotalComments").Value);
             root.Attribute("TotalComments").Value = (++commentId).ToString();
@@ -158,7 +157,7 @@ namespace LiteBlog.XmlLayer
                new XAttribute("Approved", comment.IsApproved));
             commentElem.Value = comment.Text;
             root.AddFirst(commentElem);
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
 
             return commentId.ToString();
         }
@@ -183,7 +182,7 @@ namespace LiteBlog.XmlLayer
 
         private void UpdateInternal(Comment comment)
         {
-            XElement root = XElement.Load(_filePath);
+            XElement root = XElement.Load(_path);
 
             XElement commentElem = root.Elements("Comment").Single(elem => (string)elem.Attribute("ID") == comment.ID);
 
@@ -192,7 +191,7 @@ namespace LiteBlog.XmlLayer
             commentElem.SetAttributeValue("IsAuthor", comment.IsAuthor);
             commentElem.Value = comment.Text;
 
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
         }
 
         /// <summary>
@@ -201,12 +200,12 @@ namespace LiteBlog.XmlLayer
         /// </summary>
         private void DeleteInternal(string id)
         {
-            XElement root = XElement.Load(_filePath);
+            XElement root = XElement.Load(_path);
             XElement commentElem = root.Elements("Comment").Single(elem => (string)elem.Attribute("ID") == id);
 
             commentElem.Remove();
 
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
         }
     }
 }

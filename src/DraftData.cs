@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
-using LiteBlog.Common.Components;
 using LiteBlog.Common.Entities;
 using LiteBlog.Common.Enums;
 using LiteBlog.XmlLayer.Common;

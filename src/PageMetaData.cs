@@ -22,12 +22,12 @@ namespace LiteBlog.XmlLayer
         internal PageMetaData(IDataContext context, IXmlHelper xmlHelper)
             : base(context, xmlHelper)
         {
-            this.path = context.GetPath(LiteBlog.Common.Enums.DataStoreType.PageMeta, null);
+            this._path = context.GetPath(LiteBlog.Common.Enums.DataStoreType.Page, null);
         }
 
         internal void Create(Page page)
         {
-            var root = XElement.Load(path);
+            var root = XElement.Load(_path);
 
             // SingleOrDefault throws InvalidOperationException if two entries share a FileId.
             var pageElem = root.Elements("Page")
@@ -46,12 +46,12 @@ namespace LiteBlog.XmlLayer
                 root.Add(pageElem);
             }
 
-            _xmlHelper.Save(root, path);
+            _xmlHelper.Save(root, _path);
         }
 
         internal void Update(Page page)
         {
-            var root = XElement.Load(path);
+            var root = XElement.Load(_path);
 
             var pageElem = root.Elements("Page")
                 .SingleOrDefault(elem => (string)elem.Attribute("FileId") == page.FileId);
@@ -64,12 +64,12 @@ namespace LiteBlog.XmlLayer
                 pageElem.SetAttributeValue("IncludeInHeaderMenu", page.IncludeInHeaderMenu);
             }
 
-            _xmlHelper.Save(root, path);
+            _xmlHelper.Save(root, _path);
         }
 
         internal void Delete(string fileId)
         {
-            var root = XElement.Load(path);
+            var root = XElement.Load(_path);
 
             var pageElem = root.Elements("Page")
                 .SingleOrDefault(elem => (string)elem.Attribute("FileId") == fileId);
@@ -79,12 +79,12 @@ namespace LiteBlog.XmlLayer
                 pageElem.Remove();
             }
 
-            _xmlHelper.Save(root, path);
+            _xmlHelper.Save(root, _path);
         }
 
         internal List<Page> Get()
         {
-            var root = XElement.Load(path);
+            var root = XElement.Load(_path);
 
             var pages = new List<Page>();
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LiteBlog.Common.Contracts;
 using LiteBlog.XmlLayer.Common;
 using LiteBlog.XmlLayer.Framework;
 using LiteBlog.Common.Enums;
@@ -62,8 +61,8 @@ namespace LiteBlog.XmlLayer
         /// </summary>
         internal void Create(Comment comment)
         {
-            _filePath = _context.GetPath(DataStoreType.Post, comment.FileID);
-            XElement root = _xmlHelper.Load(_filePath);
+            _path = _context.GetPath(DataStoreType.PostContent, comment.FileID);
+            XElement root = _xmlHelper.Load(_path);
             XElement commentsElem = root.Element("Comments");
 
             if (commentsElem != null)
@@ -85,13 +84,13 @@ namespace LiteBlog.XmlLayer
             // save.
             int totalComments = int.Parse(root.Attribute("Comments").Value);
             root.SetAttributeValue("Comments", ++totalComments);
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
         }
 
         internal void Update(Comment comment)
         {
-            _filePath = _context.GetPath(DataStoreType.Post, comment.FileID);
-            XElement root = _xmlHelper.Load(_filePath);
+            _path = _context.GetPath(DataStoreType.PostContent, comment.FileID);
+            XElement root = _xmlHelper.Load(_path);
 
             // Single throws when the ID is absent or duplicated, so only a comment already copied
             // into the post can be updated here.
@@ -101,7 +100,7 @@ namespace LiteBlog.XmlLayer
             elem.SetAttributeValue("IsAuthor", comment.IsAuthor);
             elem.Value = comment.Text;
 
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
         }
 
         /// <summary>
@@ -110,8 +109,8 @@ namespace LiteBlog.XmlLayer
         /// </summary>
         internal void Delete(string id, string fileId)
         {
-            _filePath = _context.GetPath(DataStoreType.Post, fileId);
-            XElement root = _xmlHelper.Load(_filePath);
+            _path = _context.GetPath(DataStoreType.PostContent, fileId);
+            XElement root = _xmlHelper.Load(_path);
 
             XElement elem = root.Element("Comments").Elements("Comment").SingleOrDefault(e => (string)e.Attribute("ID") == id);
             if (elem != null)
@@ -119,7 +118,7 @@ namespace LiteBlog.XmlLayer
 
             int totalComments = int.Parse(root.Attribute("Comments").Value);
             root.SetAttributeValue("Comments", --totalComments);
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
         }
     }
 }

@@ -11,7 +11,6 @@ namespace LiteBlog.XmlLayer
     using System.Text.RegularExpressions;
     using System.Web;
 
-    using LiteBlog.Common.Components;
     using LiteBlog.Common.Entities;
     using LiteBlog.Common.Enums;
     using LiteBlog.XmlLayer.Common;
@@ -53,10 +52,10 @@ namespace LiteBlog.XmlLayer
             var post = isDraft ? new DraftPost() : new Post();
 
             // File.
-            path = GetFilePath(fileId);
+            _path = GetFilePath(fileId);
             // This also sets the inherited path field, which Refresh later reads after calling
             // Load.
-            var elem = _xmlHelper.Load(path);
+            var elem = _xmlHelper.Load(_path);
 
             // Post.
             post.FileID = elem.Attribute("FileID").Value;
@@ -322,8 +321,8 @@ namespace LiteBlog.XmlLayer
         /// </summary>
         public void Delete(string fileId)
         {
-            this.path = GetFilePath(fileId);
-            this._xmlHelper.Delete(path);
+            this._path = GetFilePath(fileId);
+            this._xmlHelper.Delete(_path);
 
             if (DraftPost.IsDraft(fileId))
             {
@@ -472,14 +471,14 @@ namespace LiteBlog.XmlLayer
             var oldFileId = newFirstComment.FileID;
 
             //remove the comments (belonging to the oldFirstComment) from the loaded file
-            var root = XElement.Load(path);
+            var root = XElement.Load(_path);
 
             root.Elements("Comment")
             .Where(elem => String.Equals((string)elem.Attribute("FileID"), oldFileId))
             .Remove();
             
             // path is still the file of newFileId, as set by the Load call above.
-            root.Save(path);
+            root.Save(_path);
             
             //STEP3
             //Reassign new commentId to all the comments which belonged to new generated post
@@ -528,7 +527,7 @@ namespace LiteBlog.XmlLayer
 
         private string GetFilePath(string fileID)
         {
-            return this._context.GetPath(DataStoreType.Post, fileID);
+            return this._context.GetPath(DataStoreType.PostContent, fileID);
         }
 
         #endregion

@@ -51,7 +51,7 @@ namespace LiteBlog.XmlLayer
                     svc.LastUpdated = System.DateTime.MinValue;
                 }
                 // Frequency must match a FrequencyType name; otherwise Load throws.
-                svc.FrequencyType = (Common.Enums.FrequencyType)System.Enum.Parse(typeof(Common.Enums.FrequencyType), element.Attribute("Frequency").Value);
+                svc.FrequencyType = (LiteBlog.Common.Enums.FrequencyType)System.Enum.Parse(typeof(LiteBlog.Common.Enums.FrequencyType), element.Attribute("Frequency").Value);
                 
                 svc.Path = _path;
                 svcList.Add(svc);
@@ -72,7 +72,7 @@ namespace LiteBlog.XmlLayer
                     element.SetAttributeValue("LastUpdated", item.LastUpdated.ToString(DataContext.DateTimeFormat, System.Globalization.CultureInfo.InvariantCulture));                
             }
 
-            XmlHelper.Save(root, _path);
+            new XmlHelper().Save(root, _path);
         }
     }
 }

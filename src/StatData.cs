@@ -7,7 +7,7 @@ using LiteBlog.XmlLayer.Framework;
 using LiteBlog.Common.Enums;
 using System.Xml.Linq;
 using LiteBlog.Common.Entities;
-using LiteBlog.Common.Components;
+using LiteBlog.XmlLayer.Helpers;
 
 namespace LiteBlog.XmlLayer
 {
@@ -29,7 +29,7 @@ namespace LiteBlog.XmlLayer
 
         public StatData(IDataContext context, IXmlHelper xmlHelper) : base(context, xmlHelper)
         {
-            _filePath = context.GetPath(DataStoreType.Stat, null);
+            _path = context.GetPath(DataStoreType.Stat, null);
         }
 
         /// <summary>
@@ -40,8 +40,8 @@ namespace LiteBlog.XmlLayer
         {
             Stat stat = new Stat();
 
-            XElement root = _xmlHelper.Load(_filePath);
-            stat.Path = _filePath;
+            XElement root = _xmlHelper.Load(_path);
+            stat.Path = _path;
 
             List<XElement> traffics = new List<XElement>();
 
@@ -91,7 +91,7 @@ namespace LiteBlog.XmlLayer
             foreach (XElement elem in traffics)
                 elem.Remove();
 
-            _xmlHelper.Save(root, _filePath);
+            _xmlHelper.Save(root, _path);
 
             stat.PageVisits = _blogData.GetPublished().OrderByDescending(p => p.Views).ToDictionary(p => p.FileID);
             // Deferred query over the saved tree; it is evaluated each time MonthlyViews is

@@ -20,7 +20,7 @@ namespace LiteBlog.XmlLayer
 
         public TagData(IDataContext context, IXmlHelper xmlHelper) : base(context, xmlHelper)
         {
-            _filePath = context.GetPath(DataStoreType.Tag, null);
+            _path = context.GetPath(DataStoreType.Tag, null);
             _dataComp = new CrudComp<Tag>(this, context, xmlHelper);
             _countComp = new CountComp(this);
             _elementName = "Tag";

@@ -1,0 +1,9 @@
+namespace LiteBlog.Common.Enums
+{
+    public enum PostType
+    {
+        Draft,
+        Schedule,
+        Published
+    }
+}
