@@ -268,14 +268,15 @@ namespace LiteBlog.XmlLayer
             post.DraftID = DraftPost.GetNewDraftID(GetUniqueFileID(title), DateTimeHelper.Now);
             post.Title = title;
             post.Type = DraftType.New;
+            post.Time = post.UpdatedTime = DateTimeHelper.Now;
 
             string content = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
-            content += "<Post Title=\"{0}\" FileID=\"{1}\" Author=\"\" Time=\"\" UpdatedTime=\"\" CatID=\"\" TagID=\"\" Comments=\"0\" Type=\"New\">";
+            content += "<Post Title=\"{0}\" FileID=\"{1}\" Author=\"\" Time=\"{2}\" UpdatedTime=\"{2}\" CatID=\"\" TagID=\"\" Comments=\"0\" Type=\"New\">";
             content += "<Documents></Documents>";
             content += "<Content></Content>";
             content += "<Meta></Meta>";
             content += "<Comments></Comments></Post>";
-            content = string.Format(content, SecurityElement.Escape(title), post.FileID);
+            content = string.Format(content, SecurityElement.Escape(title), post.FileID, post.Time.ToString(Constants.DateTimeFormat, CultureInfo.InvariantCulture));
             var root = XElement.Parse(content);
 
             // Create post.
