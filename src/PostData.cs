@@ -53,8 +53,6 @@ namespace LiteBlog.XmlLayer
 
             // File.
             _path = GetFilePath(fileId);
-            // This also sets the inherited path field, which Refresh later reads after calling
-            // Load.
             var elem = _xmlHelper.Load(_path);
 
             // Post.
@@ -452,8 +450,9 @@ namespace LiteBlog.XmlLayer
         #region Private
 
         /// <summary>
-        /// Returns early when there are no comments. Otherwise every comment is given newFileId and
-        /// a fresh ID from CreateInternal, then saved newest first.
+        /// Returns early when there are no comments. Otherwise the post's entries in the comment
+        /// store are replaced: every comment is stored again, approved, with newFileId and a fresh
+        /// ID from CreateInternal, and the post's copies are saved newest first with those IDs.
         /// </summary>
         private void Refresh(string newFileId)
         {
@@ -471,15 +470,15 @@ namespace LiteBlog.XmlLayer
             //get the fileId of the oldFirstComment
             var oldFileId = newFirstComment.FileID;
 
-            //remove the comments (belonging to the oldFirstComment) from the loaded file
-            var root = XElement.Load(_path);
+            //remove the comments (belonging to the oldFirstComment) from the comment store
+            var storePath = _context.GetPath(DataStoreType.Comment, null);
+            var root = XElement.Load(storePath);
 
             root.Elements("Comment")
             .Where(elem => String.Equals((string)elem.Attribute("FileID"), oldFileId))
             .Remove();
             
-            // path is still the file of newFileId, as set by the Load call above.
-            root.Save(_path);
+            root.Save(storePath);
             
             //STEP3
             //Reassign new commentId to all the comments which belonged to new generated post
@@ -488,6 +487,7 @@ namespace LiteBlog.XmlLayer
             foreach (var comment in comments)
             {
                 comment.FileID = newFileId;
+                comment.IsApproved = true;
                 commentData = new CommentData(_context, _xmlHelper);
                 comment.ID = commentData.CreateInternal(comment);
             }
