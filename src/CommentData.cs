@@ -58,6 +58,7 @@ namespace LiteBlog.XmlLayer
         public bool Create(Comment comment)
         {
             string commentId = CreateInternal(comment);
+            comment.ID = commentId;
 
             if (comment.IsApproved)
             {
@@ -65,9 +66,6 @@ namespace LiteBlog.XmlLayer
                 pcd.Create(comment);
             }
 
-            // The ID is assigned after the post copy is written, so the copy uses whatever ID the
-            // caller supplied rather than the new one.
-            comment.ID = commentId;
             return true;
         }
 
