@@ -27,7 +27,14 @@ namespace LiteBlog.XmlLayer
             _path = context.GetPath(DataStoreType.Blog, null);
             _elementName = "Post";
             _idName = "FileID";
-            _draftData = new DraftData(context, xmlHelper);
+        }
+
+        /// <summary>
+        /// Made when first needed, so that work on published posts alone never reads Draft.xml.
+        /// </summary>
+        private DraftData Drafts
+        {
+            get { return _draftData ?? (_draftData = new DraftData(_context, _xmlHelper)); }
         }
 
         public void Create(PostInfo postInfo)
@@ -47,7 +54,7 @@ namespace LiteBlog.XmlLayer
         {
             if (DraftPost.IsDraft(postInfo.FileID))
             {
-                _draftData.Update(postInfo);
+                Drafts.Update(postInfo);
                 return;
             }
 
@@ -84,7 +91,7 @@ namespace LiteBlog.XmlLayer
 
         public List<PostInfo> GetScheduled()
         {
-            return _draftData.GetScheduled();
+            return Drafts.GetScheduled();
         }
 
         /// <summary>
@@ -93,13 +100,13 @@ namespace LiteBlog.XmlLayer
         public List<PostInfo> Get()
         {
             var posts = GetPublished();
-            posts.AddRange(_draftData.Get());
+            posts.AddRange(Drafts.Get());
             return posts;
         }
 
         public void Schedule(string fileId, DateTime publishDate)
         {
-            _draftData.Schedule(fileId, publishDate);
+            Drafts.Schedule(fileId, publishDate);
         }
 
         /// <summary>
