@@ -14,15 +14,18 @@ namespace LiteBlog.XmlLayer.Helpers
     public class XmlHelper : IXmlHelper
     {
         /// <summary>
-        /// Overwrites the file at path with indented XML. Close flushes it.
+        /// Writes indented XML into memory, then overwrites the file at path with it, so a write
+        /// the writer rejects leaves the file as it was and holds no handle on it.
         /// </summary>
         public void Save(XElement root, string path)
         {
             var settings = new XmlWriterSettings();
             settings.Indent = true;
-            var writer = XmlWriter.Create(path, settings);
+            var buffer = new System.IO.MemoryStream();
+            var writer = XmlWriter.Create(buffer, settings);
             root.Save(writer);
             writer.Close();
+            System.IO.File.WriteAllBytes(path, buffer.ToArray());
         }
 
         public XElement Load(string path)

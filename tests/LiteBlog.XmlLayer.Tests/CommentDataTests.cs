@@ -112,6 +112,18 @@ namespace LiteBlog.XmlLayer.Tests
         }
 
         [Fact]
+        public void TextTheWriterRejectsLeavesTheStoreAsItWas()
+        {
+            new CommentData(Context, Xml).Create(NewComment("Kept"));
+
+            Assert.ThrowsAny<ArgumentException>(() => new CommentData(Context, Xml).Create(NewComment("Bell \u0007")));
+
+            Assert.Equal("Kept", new CommentData(Context, Xml).Get().Single().Text);
+            new CommentData(Context, Xml).Create(NewComment("Next"));
+            Assert.Equal(2, new CommentData(Context, Xml).Get().Count);
+        }
+
+        [Fact]
         public void MarkupInTheTextComesBackAsWritten()
         {
             const string text = "<b>bold</b> & a<b &amp; \"quoted\"";
