@@ -82,7 +82,7 @@ namespace LiteBlog.XmlLayer
             doc.Root.SetValue(page.Body ?? string.Empty);
             // GetPath throws for ids that resolve outside the Pages folder, before anything is
             // written there.
-            doc.Save(GetPath(page.FileId));
+            _xmlHelper.Save(doc.Root, GetPath(page.FileId));
         }
 
         public List<Page> GetPages()

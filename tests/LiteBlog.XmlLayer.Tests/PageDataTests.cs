@@ -24,6 +24,9 @@ namespace LiteBlog.XmlLayer.Tests
             Assert.Equal(new[] { "about", "contact" }, pages.GetPages().Select(p => p.FileId));
             Assert.False(pages.IsUniqueId("about"));
 
+            Assert.ThrowsAny<System.ArgumentException>(() => pages.Save(new Page { FileId = "about", Title = "About me", Body = "Bell \u0007" }));
+            Assert.Equal("<p>Me</p>", new PageData(Context, Xml).Load("about").Body);
+
             pages.Delete("about");
             Assert.True(pages.IsUniqueId("about"));
             Assert.False(File.Exists(Path.Combine(Folder, "Pages", "about.xml")));
