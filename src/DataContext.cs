@@ -38,9 +38,10 @@ namespace LiteBlog.XmlLayer
             }
             set
             {
-                // Fails if the DataPath key is absent from the root web.config.
+                // Writes the DataPath key into the root web.config, adding it where it is absent.
                 System.Configuration.Configuration rootWebConfig1 = WebConfigurationManager.OpenWebConfiguration("~");
-                rootWebConfig1.AppSettings.Settings["DataPath"].Value = value.ToString();
+                rootWebConfig1.AppSettings.Settings.Remove("DataPath");
+                rootWebConfig1.AppSettings.Settings.Add("DataPath", value.ToString());
                 rootWebConfig1.Save();
             }
         }

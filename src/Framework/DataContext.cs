@@ -60,7 +60,8 @@ namespace LiteBlog.XmlLayer.Framework
                     // Writes the new folder to web.config only under ASP.NET; otherwise it lives
                     // only in this instance. Saving web.config normally restarts the application.
                     var config = WebConfigurationManager.OpenWebConfiguration("~");
-                    config.AppSettings.Settings["DataPath"].Value = value.ToString();
+                    config.AppSettings.Settings.Remove("DataPath");
+                    config.AppSettings.Settings.Add("DataPath", value.ToString());
                     config.Save();
                 }
             }
