@@ -20,7 +20,6 @@ namespace LiteBlog.XmlLayer
 
     using Constants = LiteBlog.XmlLayer.Helpers.Constants;
     using System.Xml.Linq;
-    using System.Xml;
 
     #endregion
 
@@ -279,12 +278,7 @@ namespace LiteBlog.XmlLayer
 
             // Create post.
             var path = GetFilePath(post.DraftID);
-            var settings = new XmlWriterSettings();
-            settings.Indent = true;
-            var writer = XmlWriter.Create(path, settings);
-            root.Save(writer);
-            // Closing flushes the writer. Until then the file may be incomplete.
-            writer.Close();
+            this._xmlHelper.Save(root, path);
 
             // The file is written first, then the draft is listed with no published FileID and no
             // categories.
