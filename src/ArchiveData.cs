@@ -22,25 +22,25 @@ namespace LiteBlog.XmlLayer
         {
             // The plain counter returns false when no element has this id. A valid id then starts
             // a new month at 1.
-            var isSucess = _countComp.Increment(archiveId);
-            if (isSucess == false)
+            var isSuccess = _countComp.Increment(archiveId);
+            if (isSuccess == false)
             {
                 var archiveMonth = GetArchiveMonth(archiveId);
-                isSucess = archiveMonth != null;
-                if (isSucess)
+                isSuccess = archiveMonth != null;
+                if (isSuccess)
                 {
                     archiveMonth.Count = 1;
                     Create(archiveMonth);
                 }
             }
 
-            return isSucess;
+            return isSuccess;
         }
 
         public virtual bool Decrement(string archiveId)
         {
-            var isSucess = _countComp.Decrement(archiveId);
-            if (isSucess)
+            var isSuccess = _countComp.Decrement(archiveId);
+            if (isSuccess)
             {
                 // Reloads the file just saved so the decremented count is seen.
                 var archives = this.Get();
@@ -56,7 +56,7 @@ namespace LiteBlog.XmlLayer
                 }
             }
 
-            return isSucess;
+            return isSuccess;
         }
 
         public List<ArchiveMonth> Get()
@@ -100,8 +100,8 @@ namespace LiteBlog.XmlLayer
             var isLast = true;
             foreach (var ele in rootElem.Elements("ArchiveMonth"))
             {
-                int archieveId = (int)ele.Attribute("ID");
-                if (archiveMonth.Id > archieveId)
+                int archiveId = (int)ele.Attribute("ID");
+                if (archiveMonth.Id > archiveId)
                 {
                     ele.AddBeforeSelf(xmlnode);
 

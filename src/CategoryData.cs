@@ -31,7 +31,7 @@ namespace LiteBlog.XmlLayer
         public List<Category> Get() { return _dataComp.Get(); }
         public Category Get(string id) { return _dataComp.Get(id); }
         public bool Create(Category item) { return _dataComp.Create(item); }
-        public bool Update(string olid, Category item) { return _dataComp.Update(olid, item); }
+        public bool Update(string oldId, Category item) { return _dataComp.Update(oldId, item); }
         public bool Delete(string id) { return _dataComp.Delete(id); }
         /// <summary>
         /// Count and Order are required; the explicit int casts throw when either attribute is

@@ -39,16 +39,16 @@ namespace LiteBlog.XmlLayer
 
         public List<Comment> Get()
         {
-            List<Comment> posts = new List<Comment>();
+            List<Comment> comments = new List<Comment>();
             XElement root = XElement.Load(_path);
 
             foreach (XElement commentElem in root.Elements("Comment"))
             {
                 Comment comment = GetFromElement(commentElem);
-                posts.Add(comment);
+                comments.Add(comment);
             }
 
-            return posts;
+            return comments;
         }
 
         /// <summary>

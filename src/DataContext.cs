@@ -39,10 +39,10 @@ namespace LiteBlog.XmlLayer
             set
             {
                 // Writes the DataPath key into the root web.config, adding it where it is absent.
-                System.Configuration.Configuration rootWebConfig1 = WebConfigurationManager.OpenWebConfiguration("~");
-                rootWebConfig1.AppSettings.Settings.Remove("DataPath");
-                rootWebConfig1.AppSettings.Settings.Add("DataPath", value.ToString());
-                rootWebConfig1.Save();
+                System.Configuration.Configuration rootWebConfig = WebConfigurationManager.OpenWebConfiguration("~");
+                rootWebConfig.AppSettings.Settings.Remove("DataPath");
+                rootWebConfig.AppSettings.Settings.Add("DataPath", value.ToString());
+                rootWebConfig.Save();
             }
         }
     }

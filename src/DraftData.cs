@@ -129,16 +129,16 @@ namespace LiteBlog.XmlLayer
         {
             // At most one draft may point at a published post; a second with the same
             // OriginalFileId makes this throw.
-            var root = (from elem in this._root.Elements("Draft")
-                        where (string)elem.Attribute("OriginalFileId") == fileId
-                        select elem).SingleOrDefault();
+            var draft = (from elem in this._root.Elements("Draft")
+                         where (string)elem.Attribute("OriginalFileId") == fileId
+                         select elem).SingleOrDefault();
 
-            if (root == null)
+            if (draft == null)
             {
                 return string.Empty;
             }
 
-            return root.Attribute("FileID").Value;
+            return draft.Attribute("FileID").Value;
         }
 
         internal void Schedule(string draftId, DateTime publishDate)

@@ -388,10 +388,10 @@ namespace LiteBlog.XmlLayer
             root.Attribute("Type").Remove();
             // The Type attribute must exist, since Remove is called on it unguarded. OldCatID may
             // be absent.
-            var newAttr = root.Attribute("OldCatID");
-            if (newAttr != null)
+            var oldCatIdAttribute = root.Attribute("OldCatID");
+            if (oldCatIdAttribute != null)
             {
-                newAttr.Remove();
+                oldCatIdAttribute.Remove();
             }
             
             // Check the draft type.

@@ -69,11 +69,11 @@ namespace LiteBlog.XmlLayer
             XElement lastElem = monthlyViewsElem.Elements("Stat").LastOrDefault();
             string currentMonthKey = Stat.GetMonthKey(DateTime.UtcNow);
             bool monthViewingCreated = true;
-            string id2;
+            string lastMonthKey;
             if (lastElem != null)
             {
-                id2 = lastElem.Attribute("id").Value;
-                if (id2 == currentMonthKey)
+                lastMonthKey = lastElem.Attribute("id").Value;
+                if (lastMonthKey == currentMonthKey)
                 {
                     stat.ViewsThisMonth = int.Parse(lastElem.Attribute("Count").Value);
                     monthViewingCreated = false;

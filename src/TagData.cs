@@ -92,7 +92,7 @@ namespace LiteBlog.XmlLayer
         public List<Tag> Get() { return _dataComp.Get(); }
         public Tag Get(string id) { return _dataComp.Get(id); }
         public bool Create(Tag item) { return _dataComp.Create(item); }
-        public bool Update(string olid, Tag item) { return _dataComp.Update(olid, item); }
+        public bool Update(string oldId, Tag item) { return _dataComp.Update(oldId, item); }
         public bool Delete(string id) { return _dataComp.Delete(id); }
 
         ICrudComp<Tag> IData<Tag>.Component { get { return _dataComp; } }

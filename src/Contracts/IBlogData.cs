@@ -18,7 +18,7 @@ namespace LiteBlog.XmlLayer.Contracts
 
         //oldCategory => newCategory
 
-        void ChangeCategory(string oldAuthor, string newAuthor);
+        void ChangeCategory(string oldCatId, string newCatId);
 
         List<PostInfo> GetPublished();
 

@@ -17,7 +17,7 @@ namespace LiteBlog.XmlLayer.Contracts
         /// <summary>
         /// The current id is passed apart from the item, so the item may carry a different id.
         /// </summary>
-        bool Update(string olid, T item);
+        bool Update(string oldId, T item);
 
         bool Delete(string id);
     }

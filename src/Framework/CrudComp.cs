@@ -66,11 +66,11 @@ namespace LiteBlog.XmlLayer.Framework
             return isCreated;
         }
 
-        public bool Update(string olid, T item)
+        public bool Update(string oldId, T item)
         {
             var rootElem = _xmlHelper.Load(_data.Path);
             var xmlnode = rootElem.Elements(_data.ElementName)
-                          .SingleOrDefault(elem => (string)elem.Attribute(_data.IdName) == olid);
+                          .SingleOrDefault(elem => (string)elem.Attribute(_data.IdName) == oldId);
 
             if (xmlnode != null)
             {
