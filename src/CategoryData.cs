@@ -91,8 +91,7 @@ namespace LiteBlog.XmlLayer
             string[] catIds = csvIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (catIds.Length > 0)
             {
-                var temp = Get();
-                categories = temp.Where(category => catIds.Any(catId => catId.Trim().Equals(category.CatID))).ToList();
+                categories = Get().Where(category => catIds.Any(catId => catId.Trim().Equals(category.CatID))).ToList();
             }
             return categories;
         }

@@ -33,8 +33,7 @@ namespace LiteBlog.XmlLayer
         {
             XElement root = XElement.Load(_path);
             XElement commentElem = root.Elements("Comment").Single(elem => (string)elem.Attribute("ID") == id);
-            Comment item = GetFromElement(commentElem);
-            return item;
+            return GetFromElement(commentElem);
         }
 
         public List<Comment> Get()

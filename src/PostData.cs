@@ -345,9 +345,7 @@ namespace LiteBlog.XmlLayer
         public string GetDraftIdIfDraftExistsForPublishedPost(string fileId)
         {
             // Look for drafts.
-            var draft = _draftData.GetDraftIdForPublishedPost(fileId);
-
-            return draft;
+            return _draftData.GetDraftIdForPublishedPost(fileId);
         }
 
         /// <summary>

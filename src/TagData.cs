@@ -40,10 +40,9 @@ namespace LiteBlog.XmlLayer
             string[] tagIds = csvIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (tagIds.Length > 0)
             {
-                var temp = Get();
                 // Result follows the file order of tags, not the order of the ids, and unknown ids
                 // are ignored.
-                tags = temp.Where(t => tagIds.Any(tagId => tagId.Trim().Equals(t.TagId))).ToList();
+                tags = Get().Where(t => tagIds.Any(tagId => tagId.Trim().Equals(t.TagId))).ToList();
             }
 
             return tags;

@@ -41,8 +41,7 @@ namespace LiteBlog.XmlLayer.Framework
                            .SingleOrDefault(elem => (string)elem.Attribute(_data.IdName) == id);
 
             // When nothing matches, null is passed on and GetEntity decides the result.
-            T item = _data.GetEntity(xmlnode);
-            return item;
+            return _data.GetEntity(xmlnode);
         }
 
         public bool Create(T item)

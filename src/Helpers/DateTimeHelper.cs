@@ -16,8 +16,7 @@ namespace LiteBlog.XmlLayer.Helpers
 
                 // DateTime.Now is converted from the machine's local zone into the blog's saved
                 // zone.
-                DateTime currentDateTime = TimeZoneInfo.ConvertTime(DateTime.Now, timeZoneInfo);
-                return currentDateTime;
+                return TimeZoneInfo.ConvertTime(DateTime.Now, timeZoneInfo);
             }
         }
     }
