@@ -98,7 +98,7 @@ namespace LiteBlog.XmlLayer
             {
                 // The file is removed before the metadata; a page whose file is already gone still
                 // has its metadata entry removed.
-                File.Delete(GetPath(fileId));
+                File.Delete(path);
             }
 
             // remove from meta
