@@ -163,7 +163,7 @@ namespace LiteBlog.XmlLayer
             elem.SetAttributeValue("Title", postInfo.Title);
             elem.SetAttributeValue("Author", postInfo.Author ?? string.Empty);
             elem.SetAttributeValue("Date", postInfo.Time.ToString(Constants.DateTimeFormat, CultureInfo.InvariantCulture));
-            elem.SetAttributeValue("CatID", postInfo.Categories == null ? string.Empty : string.Join(",", postInfo.Categories.Select(c => c.CatID)));
+            elem.SetAttributeValue("CatID", DraftData.GetCsvIds(postInfo.Categories));
         }
     }
 }

@@ -100,7 +100,7 @@ namespace LiteBlog.XmlLayer
                 draft.SetAttributeValue("Title", postInfo.Title);
                 // Scheduled is not touched, so a scheduled draft keeps its publish time.
                 draft.SetAttributeValue("Date", postInfo.Time.ToString(Constants.DateTimeFormat, CultureInfo.InvariantCulture));
-                draft.SetAttributeValue("CatID", this.GetCsvIds(postInfo.Categories));
+                draft.SetAttributeValue("CatID", GetCsvIds(postInfo.Categories));
             }
 
             this._xmlHelper.Save(this._root, this._path);
@@ -180,7 +180,7 @@ namespace LiteBlog.XmlLayer
             return schedules;
         }
 
-        private string GetCsvIds(List<Category> categories)
+        internal static string GetCsvIds(List<Category> categories)
         {
             var ids = string.Empty;
             // A null or empty list stores an empty CatID; ids 1, 4 and 7 are stored as "1,4,7".
