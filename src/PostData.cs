@@ -470,7 +470,7 @@ namespace LiteBlog.XmlLayer
             .Where(elem => String.Equals((string)elem.Attribute("FileID"), oldFileId))
             .Remove();
             
-            root.Save(storePath);
+            _xmlHelper.Save(root, storePath);
             
             //STEP3
             //Reassign new commentId to all the comments which belonged to new generated post
