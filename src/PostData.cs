@@ -262,10 +262,10 @@ namespace LiteBlog.XmlLayer
         {
             var post = new DraftPost();
             post.FileID = string.Empty;
-            post.DraftID = DraftPost.GetNewDraftID(GetUniqueFileID(title), DateTimeHelper.Now);
+            post.Time = post.UpdatedTime = DateTimeHelper.Now;
+            post.DraftID = DraftPost.GetNewDraftID(GetUniqueFileID(title), post.Time);
             post.Title = title;
             post.Type = DraftType.New;
-            post.Time = post.UpdatedTime = DateTimeHelper.Now;
 
             string content = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
             content += "<Post Title=\"{0}\" FileID=\"{1}\" Author=\"\" Time=\"{2}\" UpdatedTime=\"{2}\" CatID=\"\" TagID=\"\" Comments=\"0\" Type=\"New\">";
